@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Text;
 
 namespace Evnedor.VirtualFG40Library
 {
@@ -1477,10 +1478,10 @@ namespace Evnedor.VirtualFG40Library
         private static extern int ST_GetTotalPacketCount(int hDevice, ref UInt64 nTotalPacketCount, ref UInt64 nTotalLostPacketCount);
 
         [DllImport("VirtualFG40.dll", CharSet = CharSet.Ansi)]
-        private static extern int ST_GetLastError(int hDevice, string ErrorString);
+        private static extern int ST_GetLastError(int hDevice, StringBuilder ErrorString);
 
         [DllImport("VirtualFG40.dll", CharSet = CharSet.Ansi)]
-        private static extern int ST_GetLastErrorDescription(int hDevice, string DescriptionString);
+        private static extern int ST_GetLastErrorDescription(int hDevice, StringBuilder DescriptionString);
 
         [DllImport("VirtualFG40.dll", CharSet = CharSet.Ansi)]
         private static extern int ST_SetDetailedLog(int hDevice, bool bFlag);
@@ -1957,7 +1958,7 @@ namespace Evnedor.VirtualFG40Library
         /// <param name="hDevice"></param>
         /// <param name="ErrorString"></param>
         /// <returns>If the function fails, the return value is error code.</returns>
-        public int GetLastError(int hDevice, string ErrorString)
+        public int GetLastError(int hDevice, StringBuilder ErrorString)
         {
             return ST_GetLastError(hDevice, ErrorString);
         }
@@ -1968,7 +1969,7 @@ namespace Evnedor.VirtualFG40Library
         /// <param name="hDevice"></param>
         /// <param name="DescriptionString"></param>
         /// <returns>If the function fails, the return value is error code.</returns>
-        public int GetLastErrorDescription(int hDevice, string DescriptionString)
+        public int GetLastErrorDescription(int hDevice, StringBuilder DescriptionString)
         {
             return ST_GetLastErrorDescription(hDevice, DescriptionString);
         }
