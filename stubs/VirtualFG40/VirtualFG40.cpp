@@ -890,6 +890,7 @@ EXPORT int ST_SetCallbackFunction(int hDevice, int nEventID, ImageCallback callb
     if (nEventID != EVENT_NEW_IMAGE) return d->record(MCAM_ERR_INVALID_PARAMETER);
     d->imageCallback = callback;
     d->imageUser = pUserData;
+    if (callback && d->acquiring && !d->worker.joinable()) d->worker = std::thread(deliver, d);
     return MCAM_ERR_SUCCESS;
 }
 

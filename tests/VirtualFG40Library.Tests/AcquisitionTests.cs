@@ -88,9 +88,12 @@ namespace VirtualFG40Library.Tests
             int lastPixel = -1;
             L.CallbackFunc onImage = (id, buffer, user) =>
             {
-                lock (events) events.Add(id);
                 lastPixel = Marshal.ReadByte(buffer, Width - 1);
-                if (user == (IntPtr)7) done.Set();
+                lock (events)
+                {
+                    events.Add(id);
+                    if (user == (IntPtr)7 && events.Count == 4) done.Set();
+                }
                 return 0;
             };
             L.CallbackEvent onEvent = (id, user) => { lock (events) events.Add(id); return 0; };
@@ -102,7 +105,7 @@ namespace VirtualFG40Library.Tests
 
             Assert.Equal(L.MCAM_ERR_SUCCESS, lib.AcqStart(hDevice));
             Assert.True(done.Wait(5000));
-            Thread.Sleep(200);
+            Thread.Sleep(50);
             lib.AcqStop(hDevice);
             lock (events)
                 Assert.Equal(new[] { L.EVENT_EXPOSURE_END, L.EVENT_NEW_IMAGE, L.EVENT_EXPOSURE_END, L.EVENT_NEW_IMAGE }, events);
@@ -122,11 +125,10 @@ namespace VirtualFG40Library.Tests
             lib.SetGrabCallbackFunction(hDevice, L.EVENT_NEW_IMAGE, onImage, IntPtr.Zero);
             lib.SetEventCallbackFunction(hDevice, L.EVENT_GRAB_ERROR, onError, IntPtr.Zero);
             lib.AcqStart(hDevice);
-            Thread.Sleep(300);
+            Assert.True(SpinWait.SpinUntil(() => Volatile.Read(ref errors) >= 2, 5000));
             Assert.Equal(0, Volatile.Read(ref images));
-            Assert.True(Volatile.Read(ref errors) >= 2);
             lib.SetCmdReg(hDevice, L.MCAM_TRIGGER_SOFTWARE);
-            Thread.Sleep(100);
+            Assert.True(SpinWait.SpinUntil(() => Volatile.Read(ref images) == 1, 5000));
             // CloseDevice stops the worker before it returns: nothing is delivered after it.
             lib.CloseDevice(hDevice);
             int delivered = Volatile.Read(ref images);
@@ -205,8 +207,8 @@ namespace VirtualFG40Library.Tests
                 Assert.Equal(L.MCAM_ERR_SUCCESS, lib.GrabImage(hDevice, buffer, (uint)image.Length));
                 lib.SetGrabTimeout(hDevice, 5000);
                 Task<int> waiting = Task.Run(() => lib.GrabImage(hDevice, buffer, (uint)image.Length));
-                Thread.Sleep(100);
-                Assert.Equal(L.MCAM_ERR_SUCCESS, lib.DoAbortGrab(hDevice));
+                while (await Task.WhenAny(waiting, Task.Delay(50)) != waiting)
+                    Assert.Equal(L.MCAM_ERR_SUCCESS, lib.DoAbortGrab(hDevice));
                 Assert.Equal(L.MCAM_ERR_ABORT, await waiting);
             }
             finally
