@@ -109,6 +109,7 @@ struct Device {
     uint64_t packets = 0;
     ImageCallback imageCallback = nullptr;
     void* imageUser = nullptr;
+    // The virtual camera never disconnects, so disconnect is kept and never called.
     EventCallback exposureEnd = nullptr, grabError = nullptr, disconnect = nullptr;
     void* exposureEndUser = nullptr;
     void* grabErrorUser = nullptr;
