@@ -287,9 +287,9 @@ namespace S2ILibrary
                 {
                     uint at = address + (uint)i * 4;
                     uint value = data[i];
-                    uint set = camera.Registers[UserSetSelector];
                     if ((at == UserSetSave || at == UserSetLoad) && value == 1)
                     {
+                        uint set = camera.Registers[UserSetSelector];
                         if (set >= camera.UserSets.Length || (at == UserSetSave && set == 0))
                             return (ushort)EnumErrorCode.ERROR_CODE_WRITE_PROTECT;
                         var copy = new Dictionary<uint, uint>(at == UserSetSave ? camera.Registers : camera.UserSets[set]);
