@@ -1102,8 +1102,8 @@ namespace MVIpConfig
             }
 
             // tb_userID is limited to 16 characters in the XAML, and 16 is the length passed here.
-            // The text is encoded with Encoding.Default.
-            status = SphinxLib.WriteMemory(deviceInfo.Cam_nr, 0xe8, 16, Encoding.Default.GetBytes(tb_userID.Text));
+            // The text is padded with NULs to 16 characters and encoded with Encoding.Default.
+            status = SphinxLib.WriteMemory(deviceInfo.Cam_nr, 0xe8, 16, Encoding.Default.GetBytes(tb_userID.Text.PadRight(16, '\0')));
 
             if (status != 0)
             {
@@ -1167,7 +1167,7 @@ namespace MVIpConfig
             }
 
 
-            status = SphinxLib.WriteMemory(deviceInfo.Cam_nr, 0xe8, 16, Encoding.Default.GetBytes(tb_userID.Text));
+            status = SphinxLib.WriteMemory(deviceInfo.Cam_nr, 0xe8, 16, Encoding.Default.GetBytes(tb_userID.Text.PadRight(16, '\0')));
 
             if (status != 0)
             {
@@ -1234,7 +1234,7 @@ namespace MVIpConfig
             }
 
 
-            status = SphinxLib.WriteMemory(deviceInfo.Cam_nr, 0xe8, 16, Encoding.Default.GetBytes(tb_userID.Text));
+            status = SphinxLib.WriteMemory(deviceInfo.Cam_nr, 0xe8, 16, Encoding.Default.GetBytes(tb_userID.Text.PadRight(16, '\0')));
 
             if (status != 0)
             {
@@ -1289,6 +1289,8 @@ namespace MVIpConfig
 
             string stdout = process.StandardOutput.ReadToEnd();
             string stderr = process.StandardError.ReadToEnd();
+            // The streams can close just before netsh has exited, and ExitCode is only set after.
+            process.WaitForExit();
 
             string result = stdout + Environment.NewLine + stderr;
 
@@ -1301,6 +1303,7 @@ namespace MVIpConfig
             {
                 bError = false;
             }
+            process.Dispose();
 
             return !bError;
         }

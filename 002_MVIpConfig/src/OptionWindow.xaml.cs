@@ -427,12 +427,20 @@ namespace MVIpConfig
 
         private void btn_userSetImport_Click(object sender, RoutedEventArgs e)
         {
-            // This handler has no isOpen guard and no try/catch. UserSetImport shows its own
-            // errors, but an exception from UserSetSave or LoadRegister is not caught here. The
-            // save runs even when the import failed or was cancelled.
-            UserSetImport();
-            UserSetSave();
-            LoadRegister();
+            if (!isOpen) return;
+
+            try
+            {
+                // UserSetImport shows its own errors. The save runs only when the import
+                // completed, so a cancelled or failed import leaves the slot as it was.
+                if (!UserSetImport()) return;
+                UserSetSave();
+                LoadRegister();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
         }
 
         private void UserSetLoad()
@@ -558,10 +566,10 @@ namespace MVIpConfig
                 // SetIntRegister reads the binning to halve Height.
                 GetStrRegister("DeviceUserID", 0x00E8);
                 GetIntRegister("Width", 0xA004);
+                GetIntRegister("BinningVertical", 0xB000);
                 GetIntRegister("Height", 0xA008);
                 GetIntRegister("OffsetX", 0xA00C);
                 GetIntRegister("OffsetY", 0xA010);
-                GetIntRegister("BinningVertical", 0xB000);
                 GetEnumRegister("PixelFormat", 0xA018);
                 GetEnumRegister("TestPattern", 0xB004);
                 GetEnumRegister("AcquisitionMode", 0xA028);
@@ -579,8 +587,8 @@ namespace MVIpConfig
                 GetFloatRegister("AcquisitionFrameRate", 0xE030);
                 GetFloatRegister("LineDebouncerTime", 0xA810);
                 // The second argument here is a line index, not an address. GetEnumRegister stores
-                // 0 for "LineSelector" without reading the register. On import, SetEnumRegister
-                // skips address 0, but address 0x1 is written as a register.
+                // it as the value of "LineSelector" with address 0, without reading the register,
+                // and on import SetEnumRegister skips address 0.
                 GetEnumRegister("LineSelector", 0x0);
                 GetBoolRegister("LineInverter", 0xD004);
                 GetEnumRegister("LineSelector", 0x1);
@@ -610,7 +618,7 @@ namespace MVIpConfig
                 MessageBox.Show(ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
-        private void UserSetImport()
+        private bool UserSetImport()
         {
             string path = "";
 
@@ -627,7 +635,7 @@ namespace MVIpConfig
             }
 
             // If the dialog is cancelled, path stays empty and xmlDocument.Load throws. The error
-            // is reported below, and nothing is written to the camera.
+            // is reported below, nothing is written to the camera, and false is returned.
             xmlDataList.Clear();
             try
             {
@@ -657,10 +665,12 @@ namespace MVIpConfig
                 }
 
                 MessageBox.Show(cb_userSetSelector.Text + " Import Complte.", "Information", MessageBoxButton.OK, MessageBoxImage.Information);
+                return true;
             }
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                return false;
             }
         }
 
@@ -740,8 +750,9 @@ namespace MVIpConfig
             UInt32[] data = new UInt32[1];
             UInt32 value = 0;
 
-            // The selector names are exported as 0 without reading the register, so the file
-            // records which index the following entries belong to, not the register content.
+            // The selector names are exported with the index passed in place of the address as
+            // their value and with address 0, without reading the register, so the file records
+            // which index the following entries belong to, and import writes nothing for them.
             switch (registerName)
             {
                 case "TriggerSelector":
@@ -751,7 +762,8 @@ namespace MVIpConfig
                 case "BlackLevelSelector":
                 case "GevSupportedOptionSelector":
                 case "LineSelector":
-                    value = 0;
+                    value = address;
+                    address = 0;
                     break;
                 default:
                     ReturnStatus = SphinxLib.ReadRegister(_deviceInfo.Cam_nr, address, 1, data);
@@ -879,12 +891,18 @@ namespace MVIpConfig
                 return;
 
             UInt16 ReturnStatus = (ushort)EnumErrorCode.ERROR_CODE_SUCCESS;
+            string strErrMsg;
             String data = (string)xmlData.value;
 
-            // Write status is ignored in all Set*Register methods, so import reports success even
-            // when writes fail. A string shorter than 16 bytes is still written with length 16, so
-            // the buffer is smaller than the length passed.
-            ReturnStatus = SphinxLib.WriteMemory(_deviceInfo.Cam_nr, xmlData.address, 16, Encoding.Default.GetBytes(data));
+            // A failed write in any Set*Register method throws, and that ends the import. A
+            // string shorter than 16 characters is padded with NULs, so the buffer covers the
+            // length passed.
+            ReturnStatus = SphinxLib.WriteMemory(_deviceInfo.Cam_nr, xmlData.address, 16, Encoding.Default.GetBytes(data.PadRight(16, '\0')));
+            if (ReturnStatus != (ushort)EnumErrorCode.ERROR_CODE_SUCCESS)
+            {
+                SphinxLib.GetErrorString(_deviceInfo.Cam_nr, ReturnStatus, out strErrMsg);
+                throw new Exception("Error GEVWriteMemory[ 0x" + xmlData.address.ToString("X") + " ] : " + strErrMsg);
+            }
         }
 
         private void SetIntRegister(XmlData xmlData)
@@ -893,6 +911,7 @@ namespace MVIpConfig
                 return;
 
             UInt16 ReturnStatus = (ushort)EnumErrorCode.ERROR_CODE_SUCCESS;
+            string strErrMsg;
             UInt32[] data = new UInt32[1];
             // The value is the raw XML text. Convert.ToUInt32 throws on text that is not a
             // non-negative integer, and that ends the whole import loop.
@@ -911,6 +930,11 @@ namespace MVIpConfig
             }
 
             ReturnStatus = SphinxLib.WriteRegister(_deviceInfo.Cam_nr, xmlData.address, 1, data);
+            if (ReturnStatus != (ushort)EnumErrorCode.ERROR_CODE_SUCCESS)
+            {
+                SphinxLib.GetErrorString(_deviceInfo.Cam_nr, ReturnStatus, out strErrMsg);
+                throw new Exception("Error GEVWriteRegister[ 0x" + xmlData.address.ToString("X") + " ] : " + strErrMsg);
+            }
         }
 
         private void SetEnumRegister(XmlData xmlData)
@@ -919,10 +943,16 @@ namespace MVIpConfig
                 return;
 
             UInt16 ReturnStatus = (ushort)EnumErrorCode.ERROR_CODE_SUCCESS;
+            string strErrMsg;
             UInt32[] data = new UInt32[1];
             data[0] = Convert.ToUInt32(xmlData.value);
 
             ReturnStatus = SphinxLib.WriteRegister(_deviceInfo.Cam_nr, xmlData.address, 1, data);
+            if (ReturnStatus != (ushort)EnumErrorCode.ERROR_CODE_SUCCESS)
+            {
+                SphinxLib.GetErrorString(_deviceInfo.Cam_nr, ReturnStatus, out strErrMsg);
+                throw new Exception("Error GEVWriteRegister[ 0x" + xmlData.address.ToString("X") + " ] : " + strErrMsg);
+            }
         }
 
         /// <summary>
@@ -931,6 +961,7 @@ namespace MVIpConfig
         private void SetFloatRegister(XmlData xmlData)
         {
             UInt16 ReturnStatus = (ushort)EnumErrorCode.ERROR_CODE_SUCCESS;
+            string strErrMsg;
             UInt32[] data = new UInt32[1];
             Double value = Convert.ToDouble(xmlData.value);
 
@@ -961,6 +992,11 @@ namespace MVIpConfig
             }
             
             ReturnStatus = SphinxLib.WriteRegister(_deviceInfo.Cam_nr, xmlData.address, 1, data);
+            if (ReturnStatus != (ushort)EnumErrorCode.ERROR_CODE_SUCCESS)
+            {
+                SphinxLib.GetErrorString(_deviceInfo.Cam_nr, ReturnStatus, out strErrMsg);
+                throw new Exception("Error GEVWriteRegister[ 0x" + xmlData.address.ToString("X") + " ] : " + strErrMsg);
+            }
         }
 
         private void SetBoolRegister(XmlData xmlData)
@@ -969,10 +1005,16 @@ namespace MVIpConfig
                 return;
 
             UInt16 ReturnStatus = (ushort)EnumErrorCode.ERROR_CODE_SUCCESS;
+            string strErrMsg;
             UInt32[] data = new UInt32[1];
             data[0] = Convert.ToUInt32(xmlData.value);
 
             ReturnStatus = SphinxLib.WriteRegister(_deviceInfo.Cam_nr, xmlData.address, 1, data);
+            if (ReturnStatus != (ushort)EnumErrorCode.ERROR_CODE_SUCCESS)
+            {
+                SphinxLib.GetErrorString(_deviceInfo.Cam_nr, ReturnStatus, out strErrMsg);
+                throw new Exception("Error GEVWriteRegister[ 0x" + xmlData.address.ToString("X") + " ] : " + strErrMsg);
+            }
         }
 
         private void SaveXML(string path)
