@@ -381,7 +381,6 @@ namespace MVIpConfig
         {
             string strSN = System.Text.Encoding.Default.GetString(szchar);
 
-            string strTmp = "";
             int count = 0;
             for (int i = 0; i < strSN.Length; i++)
             {
@@ -392,8 +391,7 @@ namespace MVIpConfig
                 count++;
             }
 
-            strTmp = strSN.Substring(0, count);
-            return strTmp;
+            return strSN.Substring(0, count);
         }
         /// <summary>
         /// Needs at least six bytes, otherwise IndexOutOfRangeException. For example, bytes 0x00,
@@ -409,11 +407,6 @@ namespace MVIpConfig
         private static string UintToString(uint value, bool isLittleEndian = false)
         {
             byte[] tmp = BitConverter.GetBytes(value);
-
-            string[] strByte = new string[tmp.Length];
-            int idx = 0;
-            foreach (byte n in tmp)
-                strByte[idx++] = n.ToString();
 
             if (!isLittleEndian)
             {
@@ -473,7 +466,7 @@ namespace MVIpConfig
             uint ipValue = ParseIP(strIP);
             uint subnetValue = ParseIP(strSubnet);
 
-            uint startAdress = (uint)ipValue & subnetValue;
+            uint startAdress = ipValue & subnetValue;
             uint endAdress = startAdress | (UInt32.MaxValue & ~subnetValue);
 
             uint[] possibleValue = new uint[2];
@@ -1449,7 +1442,7 @@ namespace MVIpConfig
             uint value = ParseIP(strIP);
             uint subnet = ParseIP(strSubnet);
 
-            uint startAdress = (uint)value & subnet;
+            uint startAdress = value & subnet;
             uint endAdress = startAdress | (UInt32.MaxValue & ~subnet);
 
             for (uint i = startAdress + 1; i < endAdress; i++)
